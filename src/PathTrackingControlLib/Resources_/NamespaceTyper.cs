@@ -1,0 +1,6 @@
+namespace PathTrackingControlLib.Resources;
+
+public class NamespaceTyper
+	{
+
+	}
