@@ -152,6 +152,7 @@ public class PathTrackingControl : WebControl
 				output.AddAttribute(HtmlTextWriterAttribute.Border, "0");
 				output.AddAttribute(HtmlTextWriterAttribute.Src, node.icon);
 				output.RenderBeginTag(HtmlTextWriterTag.Img);
+				output.RenderEndTag(); // Img tag
 				output.Write("&nbsp;");
 				}
 			output.Write(node.title);
@@ -178,6 +179,7 @@ public class PathTrackingControl : WebControl
 			output.AddAttribute(HtmlTextWriterAttribute.Border, "0");
 			output.AddAttribute(HtmlTextWriterAttribute.Src, lastNode.icon);
 			output.RenderBeginTag(HtmlTextWriterTag.Img);
+			output.RenderEndTag(); // Img tag
 			output.Write("&nbsp;");
 			}
 		output.Write(lastNode.title);
