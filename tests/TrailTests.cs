@@ -20,13 +20,19 @@ public class TrailTests : IClassFixture<ExampleSite>
 		return Trail(html).Select(link => link.Split(" | ")[1]).ToArray();
 		}
 
-	[Fact]
-	public void EachPageVisitedJoinsTheTrailWithItsTitleDescriptionAndIcon()
+	// A visitor who went to Default, then Details?id=1
+	private static ExampleSite.Visitor TwoPagesVisited()
 		{
 		ExampleSite.Visitor visitor = new ExampleSite.Visitor();
 		visitor.Visit("Default.aspx");
 		visitor.Visit("Details.aspx?id=1");
-		string html = visitor.Visit("Products.aspx");
+		return visitor;
+		}
+
+	[Fact]
+	public void EachPageVisitedJoinsTheTrailWithItsTitleDescriptionAndIcon()
+		{
+		string html = TwoPagesVisited().Visit("Products.aspx");
 		Assert.Equal(new[]
 			{
 			"Go back to Home page\nWhere the visit starts | /Default.aspx | " + Img + "Home page",
@@ -39,9 +45,7 @@ public class TrailTests : IClassFixture<ExampleSite>
 	[Fact]
 	public void RevisitingAPageWithAnotherQueryCutsTheTrailBackToIt()
 		{
-		ExampleSite.Visitor visitor = new ExampleSite.Visitor();
-		visitor.Visit("Default.aspx");
-		visitor.Visit("Details.aspx?id=1");
+		ExampleSite.Visitor visitor = TwoPagesVisited();
 		visitor.Visit("Products.aspx");
 		string html = visitor.Visit("Details.aspx?id=2");
 		Assert.Equal(new[] { "/Default.aspx", "/Details.aspx?id=1" }, Hrefs(html));
@@ -51,9 +55,7 @@ public class TrailTests : IClassFixture<ExampleSite>
 	[Fact]
 	public void ComingFromAnEarlierPageCutsTheTrailToItsLengthThere()
 		{
-		ExampleSite.Visitor visitor = new ExampleSite.Visitor();
-		visitor.Visit("Default.aspx");
-		visitor.Visit("Details.aspx?id=1");
+		ExampleSite.Visitor visitor = TwoPagesVisited();
 		visitor.Visit("Products.aspx");
 		string html = visitor.Visit("Products.aspx", "Default.aspx");
 		Assert.Equal(new[] { "/Default.aspx", "/Products.aspx" }, Hrefs(html));
