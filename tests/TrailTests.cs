@@ -43,6 +43,13 @@ public class TrailTests : IClassFixture<ExampleSite>
 		}
 
 	[Fact]
+	public void APageWithoutATitleJoinsTheTrailAsAnUnnamedPage()
+		{
+		string html = new ExampleSite.Visitor().Visit("Untitled.aspx");
+		Assert.Equal(new[] { "Refresh Unnamed page | /Untitled.aspx |  > Unnamed page" }, Trail(html));
+		}
+
+	[Fact]
 	public void RevisitingAPageWithAnotherQueryCutsTheTrailBackToIt()
 		{
 		ExampleSite.Visitor visitor = TwoPagesVisited();

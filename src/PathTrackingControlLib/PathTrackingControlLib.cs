@@ -239,7 +239,8 @@ public class PathTrackingControl : WebControl
 			description = m.Groups["desc"].Value;
 			r = new Regex(@"<title>(?<desc>.*)</title>");
 			m = r.Match(plainHtml.Text);
-			title = m.Groups["desc"].Value;
+			if (m.Success)
+				title = m.Groups["desc"].Value;
 			r = new Regex(@"<meta name=""icon"" (C|c)ontent=""(?<icon>.*)"">");
 			m = r.Match(plainHtml.Text);
 			icon = m.Groups["icon"].Value;
